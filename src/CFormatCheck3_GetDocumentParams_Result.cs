@@ -20,6 +20,13 @@ namespace MetaEditor.Test
 	    protected List<DocParam> Params;
 		protected List<DocParam> Result;
 		protected List<ErrorDesc> Errors;
+
+		public FormatCheck3_GetDocumentParams_Result(List<DocParam> Params, List<DocParam> Result, List<ErrorDesc> Errors)
+		{
+			this.Params = Params;
+			this.Result = Result;
+			this.Errors = Errors;
+		}
 		
 		public IEnumerable<DocParam> get_Params()
 		{

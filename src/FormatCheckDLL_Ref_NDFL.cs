@@ -18,6 +18,15 @@ namespace MetaEditor.Test
         protected String _pfrDir;
         protected String _pfrProtocolDir;
 
+        public FormatCheckDLL_Ref_NDFL(String DllDirectory, String NdflDir, String NdflProtocolDir, String PfrDir, String PfrProtocolDir)
+            : base(DllDirectory)
+        {
+            _ndflDir = NdflDir;
+            _ndflProtocolDir = NdflProtocolDir;
+            _pfrDir = PfrDir;
+            _pfrProtocolDir = PfrProtocolDir;
+        }
+
         public string GetFullFileName(string lpcszFileName)
         {
             string filename;
