@@ -38,18 +38,24 @@ static char *ReadFile(const char *fileName, long *length)
 	return data;
 }
 
+/* The error of a file whose length ReadFile gave, 0 when it has content, with its text */
+static int FileError(long length, const char **text)
+{
+	*text = length < 0 ? "Файл не найден" : "Файл пуст";
+	return length < 0 ? ERROR_FILE_NOT_FOUND : length ? 0 : ERROR_INVALID_DATA;
+}
+
 static int CheckFile(FormatCheck3 *self, const char *fileName, int viewOnly, CheckResult *result)
 {
 	long length, i;
-	int error = 0, line = 0;
+	int error, line = 0;
 	char *data = ReadFile(fileName, &length);
+	const char *text;
 	FILE *out = NULL;
 	result->ErrorDescription = result->ReportBase = result->Protocol = result->Visual = result->Forms = result->Destination = "";
 	snprintf(self->output, sizeof self->output, "%s.%s.txt", fileName, viewOnly ? "view" : "protocol");
-	if (!data)
-		error = ERROR_FILE_NOT_FOUND, snprintf(self->description, sizeof self->description, "Файл не найден: %s", fileName);
-	else if (!length)
-		error = ERROR_INVALID_DATA, snprintf(self->description, sizeof self->description, "Файл пуст: %s", fileName);
+	if ((error = FileError(length, &text)))
+		snprintf(self->description, sizeof self->description, "%s: %s", text, fileName);
 	else if (!(out = fopen(self->output, "w")))
 		error = ERROR_WRITE_FAULT, snprintf(self->description, sizeof self->description, "Не удалось записать %s", self->output);
 	else
@@ -83,21 +89,25 @@ static int CheckFile(FormatCheck3 *self, const char *fileName, int viewOnly, Che
 
 static void GetDocumentParams(FormatCheck3 *self, const InputFile *files, int count, const char **signers, int signerCount, Put put)
 {
-	char text[32];
-	int i;
+	char number[32];
+	const char *text;
+	int i, error;
 	for (i = 0; i < count; i++)
 	{
 		long length = files[i].ContentLength;
 		free(files[i].Content ? NULL : ReadFile(files[i].FilePath, &length));
-		snprintf(text, sizeof text, "%d", files[i].Type);
-		put(LIST_PARAMS, files[i].DocName, text, NULL);
-		snprintf(text, sizeof text, "%ld", length);
-		if (length > 0)
-			put(LIST_RESULT, files[i].DocName, text, NULL);
-		else if (length)
-			put(LIST_ERRORS, files[i].DocName, "2", "Файл не найден");
+		snprintf(number, sizeof number, "%d", files[i].Type);
+		put(LIST_PARAMS, files[i].DocName, number, NULL);
+		if ((error = FileError(length, &text)))
+		{
+			snprintf(number, sizeof number, "%d", error);
+			put(LIST_ERRORS, files[i].DocName, number, text);
+		}
 		else
-			put(LIST_ERRORS, files[i].DocName, "13", "Файл пуст");
+		{
+			snprintf(number, sizeof number, "%ld", length);
+			put(LIST_RESULT, files[i].DocName, number, NULL);
+		}
 	}
 	for (i = 0; self->reg && i < signerCount; i++)
 		put(LIST_PARAMS, "Signer", signers[i], NULL);
