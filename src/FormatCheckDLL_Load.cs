@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 
 namespace MetaEditor.Test
@@ -94,7 +95,7 @@ namespace MetaEditor.Test
 			List<DocParam> Params = new List<DocParam>();
 			List<DocParam> Result = new List<DocParam>();
 			List<ErrorDesc> Errors = new List<ErrorDesc>();
-			String[] SignerArray = new List<String>(Signers).ToArray();
+			String[] SignerArray = Signers.ToArray();
 
 			try
 			{
@@ -106,8 +107,9 @@ namespace MetaEditor.Test
 					File.Type = (int)Info.Type;
 					if (Info.Content != null)
 					{
-						Pinned.Add(GCHandle.Alloc(Info.Content, GCHandleType.Pinned));
-						File.Content = Pinned[Pinned.Count - 1].AddrOfPinnedObject();
+						GCHandle Handle = GCHandle.Alloc(Info.Content, GCHandleType.Pinned);
+						Pinned.Add(Handle);
+						File.Content = Handle.AddrOfPinnedObject();
 						File.ContentLength = Info.Content.Length;
 					}
 					Files.Add(File);
