@@ -167,6 +167,7 @@ namespace MetaEditor.Test
                 }
                 Result.IsSuccess = Result.ErrorDescription == "";
             }
+            console2ndfl.Dispose();
 
             Trace(Result.ErrorDescription);
 
