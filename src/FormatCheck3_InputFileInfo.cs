@@ -12,8 +12,7 @@ namespace MetaEditor.Test
 
 		public static FormatCheck3_InputFileInfo FromFile(string FileName, DocTypeEnum Type)
 		{
-			FormatCheck3_InputFileInfo Result = null;
-			Result = new FormatCheck3_InputFileInfo();
+			FormatCheck3_InputFileInfo Result = new FormatCheck3_InputFileInfo();
 			Result.Type = Type;
 			Result.FilePath = FileName;
 			Result.DocName = Path.GetFileName(FileName);

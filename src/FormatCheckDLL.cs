@@ -15,10 +15,9 @@ namespace MetaEditor.Test
         // Declaration of input function
 		unsafe public static FormatCheck3_CheckResult CheckFile(String StartupPath, String FileName, [MarshalAs(UnmanagedType.U1)] bool bViewOnly)
 		{
-			FormatCheckDLL CheckDLL = null;
 			FormatCheck3_CheckResult Result;
 
-			CheckDLL = new FormatCheckDLL(StartupPath);
+			FormatCheckDLL CheckDLL = new FormatCheckDLL(StartupPath);
 
 			bool success = false;
             try
@@ -43,10 +42,9 @@ namespace MetaEditor.Test
 		// Declaration of input function
 		unsafe public static FormatCheck3_CheckResult REG_CheckFile(String StartupPath, String FileName, [MarshalAs(UnmanagedType.U1)] bool bViewOnly)
 		{
-			FormatCheckDLL CheckDLL = null;
 			FormatCheck3_CheckResult Result;
 
-			CheckDLL = new FormatCheckDLL(StartupPath);
+			FormatCheckDLL CheckDLL = new FormatCheckDLL(StartupPath);
 
 			bool success = false;
             try
@@ -72,9 +70,8 @@ namespace MetaEditor.Test
 		
 		unsafe public static FormatCheck3_GetDocumentParams_Result REG_get_document_params(String StartupPath, IEnumerable<FormatCheck3_InputFileInfo> InputFiles, IEnumerable<String> Signers)
 		{
-			FormatCheckDLL CheckDLL = null;
 			FormatCheck3_GetDocumentParams_Result Result;
-			CheckDLL = new FormatCheckDLL(StartupPath);
+			FormatCheckDLL CheckDLL = new FormatCheckDLL(StartupPath);
 
 			bool success = false;
             try
@@ -98,9 +95,8 @@ namespace MetaEditor.Test
 
 		unsafe public static FormatCheck3_GetDocumentParams_Result REF_get_document_params(String StartupPath, IEnumerable<FormatCheck3_InputFileInfo> InputFiles)
 		{
-			FormatCheckDLL CheckDLL = null;
 			FormatCheck3_GetDocumentParams_Result Result;
-			CheckDLL = new FormatCheckDLL(StartupPath);
+			FormatCheckDLL CheckDLL = new FormatCheckDLL(StartupPath);
 
 			bool success = false;
             try

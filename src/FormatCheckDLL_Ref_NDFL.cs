@@ -57,9 +57,8 @@ namespace MetaEditor.Test
 
         public override unsafe FormatCheck3_CheckResult CheckFile(String lpcszFileName, [MarshalAs(UnmanagedType.U1)] bool bViewOnly)
         {
-            string filename = null;
             FormatCheck3_CheckResult Result = null;
-            filename = Path.GetFileName(lpcszFileName);
+            string filename = Path.GetFileName(lpcszFileName);
             Trace(String.Format("start CheckFile {0}", filename));
             FormatCheck3_CheckResult result;
             if (filename.StartsWith("PFR", StringComparison.Ordinal))
@@ -89,38 +88,33 @@ namespace MetaEditor.Test
 
         public unsafe FormatCheck3_CheckResult CheckNDFL(String lpcszFileName, string filename)
         {
-            string resultProtocolFullFileName = null;
             FormatCheck3_CheckResult result;
             Guid protocolGuid = Guid.NewGuid();
-            resultProtocolFullFileName = Path.Combine(_ndflProtocolDir, "protocol2ndfl_" + protocolGuid + ".txt");
+            string resultProtocolFullFileName = Path.Combine(_ndflProtocolDir, "protocol2ndfl_" + protocolGuid + ".txt");
             result = CallConsoleChecker(lpcszFileName, filename, "consolecheck2ndfl.exe", _ndflDir, resultProtocolFullFileName);
             return result;
         }
 
         public unsafe FormatCheck3_CheckResult CheckPFR(String lpcszFileName, string filename)
         {
-            string resultProtocolFullFileName = null;
             FormatCheck3_CheckResult result;
             Guid protocolGuid = Guid.NewGuid();
-            resultProtocolFullFileName = Path.Combine(_pfrProtocolDir, "protocol_pfr_" + protocolGuid + ".txt");
+            string resultProtocolFullFileName = Path.Combine(_pfrProtocolDir, "protocol_pfr_" + protocolGuid + ".txt");
             result = CallConsoleChecker(lpcszFileName, filename, "consoleCheckXml.exe", _pfrDir, resultProtocolFullFileName);
             return result;
         }
 
         public unsafe FormatCheck3_CheckResult CallConsoleChecker(String lpcszFileName, string filename, string consoleExeName, string consoleWorkDir, string resultProtocolFullFileName)
         {
-            FormatCheck3_CheckResult Result = null;
-            Process console2ndfl = null;
-            Result = null;
+            Process console2ndfl = new Process();
 
             List<string> Forms = null;
-            console2ndfl = new Process();
 
             console2ndfl.StartInfo.FileName = Path.Combine(consoleWorkDir, consoleExeName);
             console2ndfl.StartInfo.WorkingDirectory = consoleWorkDir;
             console2ndfl.StartInfo.Arguments = "\"" + GetFullFileName(lpcszFileName) + "\" \"" + resultProtocolFullFileName + "\"";
 
-            Result = new FormatCheck3_CheckResult();
+            FormatCheck3_CheckResult Result = new FormatCheck3_CheckResult();
 
             Trace("console2ndfl->Start()");
 
