@@ -57,18 +57,17 @@ namespace MetaEditor.Test
 
         public override unsafe FormatCheck3_CheckResult CheckFile(String lpcszFileName, [MarshalAs(UnmanagedType.U1)] bool bViewOnly)
         {
-            FormatCheck3_CheckResult Result = null;
             string filename = Path.GetFileName(lpcszFileName);
             Trace(String.Format("start CheckFile {0}", filename));
-            FormatCheck3_CheckResult result;
+            FormatCheck3_CheckResult Result;
             if (filename.StartsWith("PFR", StringComparison.Ordinal))
             {
-                result = CheckPFR(lpcszFileName, filename);
+                Result = CheckPFR(lpcszFileName, filename);
             }
             else if (filename.StartsWith("ДОХОД_2НДФЛ", StringComparison.Ordinal) ||
                      filename.StartsWith("NO_NDFL2", StringComparison.Ordinal))
             {
-                result = CheckNDFL(lpcszFileName, filename);
+                Result = CheckNDFL(lpcszFileName, filename);
             }
             else
             {
@@ -80,9 +79,8 @@ namespace MetaEditor.Test
                 {
                     Trace(String.Format("Protocol: {0}; content: \"{1}\"", Result.Protocol, File.ReadAllText(Result.Protocol, Encoding.GetEncoding(1251))));
                 }
-                result = Result;
             }
-            return result;
+            return Result;
         }
 
 
