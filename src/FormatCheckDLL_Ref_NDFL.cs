@@ -104,26 +104,26 @@ namespace MetaEditor.Test
 
         public unsafe FormatCheck3_CheckResult CallConsoleChecker(String lpcszFileName, string filename, string consoleExeName, string consoleWorkDir, string resultProtocolFullFileName)
         {
-            Process console2ndfl = new Process();
+            Process consoleChecker = new Process();
 
             List<string> Forms = null;
 
-            console2ndfl.StartInfo.FileName = Path.Combine(consoleWorkDir, consoleExeName);
-            console2ndfl.StartInfo.WorkingDirectory = consoleWorkDir;
-            console2ndfl.StartInfo.Arguments = "\"" + GetFullFileName(lpcszFileName) + "\" \"" + resultProtocolFullFileName + "\"";
+            consoleChecker.StartInfo.FileName = Path.Combine(consoleWorkDir, consoleExeName);
+            consoleChecker.StartInfo.WorkingDirectory = consoleWorkDir;
+            consoleChecker.StartInfo.Arguments = "\"" + GetFullFileName(lpcszFileName) + "\" \"" + resultProtocolFullFileName + "\"";
 
             FormatCheck3_CheckResult Result = new FormatCheck3_CheckResult();
 
             Trace("console2ndfl->Start()");
 
-            console2ndfl.Start();
-            console2ndfl.WaitForExit();
+            consoleChecker.Start();
+            consoleChecker.WaitForExit();
 
             Trace("console2ndfl process ended");
 
-            if (console2ndfl.ExitCode > 1000)
+            if (consoleChecker.ExitCode > 1000)
             {
-                var cntWarnings = console2ndfl.ExitCode - 1000;
+                var cntWarnings = consoleChecker.ExitCode - 1000;
 
                 Result.ErrorDescription = String.Format("Выявлено предупреждений: {0} шт. См. протокол.", cntWarnings);
                 Result.Error = 0;
@@ -138,7 +138,7 @@ namespace MetaEditor.Test
             else
             {
                 Result.Forms = new string[] { };
-                switch (console2ndfl.ExitCode)
+                switch (consoleChecker.ExitCode)
                 {
                     case 0:
                         Result.ErrorDescription = "";
@@ -153,13 +153,13 @@ namespace MetaEditor.Test
                         Result.Error = 8;
                         break;
                     default:
-                        Result.ErrorDescription = String.Format("Выявлено ошибок: {0} шт. См. протокол.", console2ndfl.ExitCode);
+                        Result.ErrorDescription = String.Format("Выявлено ошибок: {0} шт. См. протокол.", consoleChecker.ExitCode);
                         Result.Error = 0;
                         break;
                 }
                 Result.IsSuccess = Result.ErrorDescription == "";
             }
-            console2ndfl.Dispose();
+            consoleChecker.Dispose();
 
             Trace(Result.ErrorDescription);
 
